@@ -1,0 +1,33 @@
+using Microsoft.AspNetCore.Components;
+
+namespace CYRAREX.ItemManager
+{
+    public class PhoneLink : ComponentBase
+    {
+        [Parameter]
+        public bool Edit { get; set; }
+
+        [Parameter]
+        public string Value { get; set; }
+
+        protected override void BuildRenderTree(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder)
+        {
+            if (!Edit)
+            {
+                __builder.OpenElement(0, "a");
+                __builder.AddAttribute(1, "href", "tel:" + Value);
+                __builder.AddContent(2, Value);
+                __builder.CloseElement();
+            }
+            else
+            {
+                __builder.OpenElement(3, "input");
+                __builder.AddAttribute(4, "type", "tel");
+                __builder.AddAttribute(5, "value", Microsoft.AspNetCore.Components.BindConverter.FormatValue(Value));
+                __builder.AddAttribute<Microsoft.AspNetCore.Components.ChangeEventArgs>(6, "onchange", Microsoft.AspNetCore.Components.EventCallback.Factory.CreateBinder(this, __value => Value = __value, Value));
+                __builder.SetUpdatesAttributeName("value");
+                __builder.CloseElement();
+            }
+        }
+    }
+}
