@@ -36,8 +36,8 @@ namespace CYRAREX.ItemManager
         string[] fields = new string[] { "" };
         List<SharePointColumn> AllFields = new List<SharePointColumn>();
         public List<ColumnDefinition> Columns { get; set; }
-        public List<ListItem> Items { get; set; }
-        public PageIterator<ColumnDefinition> colIterator;
+        public List<ListItem> Items { get; set; } = new List<ListItem>();
+        public PageIterator<ColumnDefinition, ColumnDefinitionCollectionResponse> colIterator;
         public List ThisList { get; set; }
         public bool InPlaceEdit { get; set; } = false;
         public bool New { get; set; } = false;
@@ -65,7 +65,12 @@ namespace CYRAREX.ItemManager
                     builder.OpenElement(11, "select");
                     builder.AddAttribute(12, "class", "form-control");
                     builder.AddAttribute(13, "value", BindConverter.FormatValue(ThisView, (CultureInfo)null));
-                    builder.AddAttribute(14, "onchange", EventCallback.Factory.CreateBinder(this, (string value) => ThisView = value, ThisView, (CultureInfo)null));
+                    builder.AddAttribute(14, "onchange", EventCallback.Factory.CreateBinder(this, async (string value) =>
+                    {
+                        ThisView = value;
+                        fields = thisTable.Views.Where(a => a.Name == value).First().Attributes;
+                        await RefreshList();
+                    }, ThisView, (CultureInfo)null));
                     builder.SetUpdatesAttributeName("value");
                     builder.AddAttribute(15, CssScope);
                     foreach (var view in ThisSchema.Lists.Where(a => a.Id == ThisListId).First().Views)
@@ -254,12 +259,12 @@ namespace CYRAREX.ItemManager
             fields = thisTable.DefaultView.Attributes;
             Console.WriteLine($"Fields are {fields.Length}");
 
-            ThisList = await GraphClient.Sites[ThisSiteId].Lists[ThisListId].Request().GetAsync();
+            ThisList = await GraphClient.Sites[ThisSiteId].Lists[ThisListId].GetAsync();
             AllFields = thisTable.List.Columns;
             Console.WriteLine($"We have {@AllFields.Count} Columns");
-            var columns = await GraphClient.Sites[ThisSiteId].Lists[ThisListId].Columns.Request().GetAsync();
-            Columns = new List<Microsoft.Graph.ColumnDefinition>();
-            colIterator = PageIterator<ColumnDefinition>.CreatePageIterator(GraphClient, columns, (m) =>
+            var columns = await GraphClient.Sites[ThisSiteId].Lists[ThisListId].Columns.GetAsync();
+            Columns = new List<Microsoft.Graph.Models.ColumnDefinition>();
+            colIterator = PageIterator<ColumnDefinition, ColumnDefinitionCollectionResponse>.CreatePageIterator(GraphClient, columns, (m) =>
             {
                 Columns.Add(m);
                 return true;
@@ -275,9 +280,17 @@ namespace CYRAREX.ItemManager
                 Console.WriteLine("Column: " + col.Name + " Type:" + col.GetType().FullName);
             }
             await RefreshList();
-            var subscription = await this.GraphClient.Sites[ThisSiteId].Lists[ThisListId].Subscriptions["socketIo"].Request().GetAsync();
+            var subscription = await this.GraphClient.Sites[ThisSiteId].Lists[ThisListId].Subscriptions["socketIo"].GetAsync();
             webSocketUrl = new Uri(subscription.NotificationUrl);
-            Console.WriteLine(ConnectAsync().ToString());
+            _ = Task.Run(async () =>
+            {
+                await foreach (string message in ConnectAsync())
+                {
+                    Console.WriteLine(message);
+                    await InvokeAsync(RefreshList);
+                    await InvokeAsync(StateHasChanged);
+                }
+            });
             IsLoading = false;
             StateHasChanged();
         }
@@ -327,14 +340,12 @@ namespace CYRAREX.ItemManager
             }
             Console.WriteLine("QueryList is " + queryList);
 
-            var queryOptions = new List<QueryOption>()
+            ListItemCollectionResponse listitems = await GraphClient.Sites[ThisSiteId].Lists[ThisListId].Items.GetAsync((queryOptions) =>
             {
-                new QueryOption("expand", "fields(select=" + queryList + ")")
-            };
-
-            Microsoft.Graph.IListItemsCollectionPage listitems = await GraphClient.Sites[ThisSiteId].Lists[ThisListId].Items.Request(queryOptions).GetAsync();
+                queryOptions.QueryParameters.Expand = new string[] { "fields(select=" + queryList + ")" };
+            });
             Items = new List<ListItem>();
-            await PageIterator<ListItem>.CreatePageIterator(GraphClient, listitems, (m) =>
+            await PageIterator<ListItem, ListItemCollectionResponse>.CreatePageIterator(GraphClient, listitems, (m) =>
             {
                 Items.Add(m);
                 return true;
@@ -343,7 +354,7 @@ namespace CYRAREX.ItemManager
 
         public async Task Delete(String itemId)
         {
-            await GraphClient.Sites[ThisSiteId].Lists[ThisListId].Items[itemId].Request().DeleteAsync();
+            await GraphClient.Sites[ThisSiteId].Lists[ThisListId].Items[itemId].DeleteAsync();
             await RefreshList();
         }
         public async Task AddNew()
@@ -387,8 +398,7 @@ namespace CYRAREX.ItemManager
                 await GraphClient.Sites[ThisSiteId]
                     .Lists[ThisList.Id]
                     .Items
-                    .Request()
-                    .AddAsync(editItem);
+                    .PostAsync(editItem);
                 await RefreshList();
                 EditMode = false;
             }
@@ -397,8 +407,7 @@ namespace CYRAREX.ItemManager
                 await GraphClient.Sites[ThisSiteId]
                     .Lists[ThisList.Id]
                     .Items[editItem.Id]
-                    .Request()
-                    .UpdateAsync(editItem);
+                    .PatchAsync(editItem);
                 await RefreshList();
                 EditMode = false;
 

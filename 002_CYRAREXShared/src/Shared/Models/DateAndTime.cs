@@ -23,9 +23,9 @@ namespace CYRAREX.Shared
                     ColumnGroup = "Custom Columns";
                 }
 
-				public override Microsoft.Graph.ColumnDefinition GetColumnDefinition()
+				public override Microsoft.Graph.Models.ColumnDefinition GetColumnDefinition()
 				{
-						return new Microsoft.Graph.ColumnDefinition
+						return new Microsoft.Graph.Models.ColumnDefinition
 						{
 								ColumnGroup = ColumnGroup,
 								Name = Name,
@@ -36,7 +36,7 @@ namespace CYRAREX.Shared
 								EnforceUniqueValues = EnforceUniqueValues,
 								ReadOnly = ReadOnly,
 								Indexed = Indexed,
-								DateTime = new Microsoft.Graph.DateTimeColumn
+								DateTime = new Microsoft.Graph.Models.DateTimeColumn
 								{
 										DisplayAs = DisplayAs,
 										Format = Format

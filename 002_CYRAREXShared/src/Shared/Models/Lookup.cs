@@ -22,7 +22,7 @@ namespace CYRAREX.Shared
         public string LookupListName { get; set; }
         public string PrimaryLookupColumnId { get; set; }
 
-        public override Microsoft.Graph.ColumnDefinition GetColumnDefinition()
+        public override Microsoft.Graph.Models.ColumnDefinition GetColumnDefinition()
         {
             return new ColumnDefinition
             {
@@ -36,7 +36,7 @@ namespace CYRAREX.Shared
                 EnforceUniqueValues = EnforceUniqueValues,
                 ReadOnly = ReadOnly,
                 Indexed = Indexed,
-                Lookup = new Microsoft.Graph.LookupColumn
+                Lookup = new Microsoft.Graph.Models.LookupColumn
                 {
                     ListId = ListId,
                     PrimaryLookupColumnId = PrimaryLookupColumnId,
