@@ -13,7 +13,7 @@ namespace ItemManagerHost
                 + "<style>.fa-pencil-square-o::before { content: \"\\270E\"; }</style></head>");
             __builder.OpenElement(3, "body");
             __builder.OpenComponent<Home>(4);
-            __builder.AddComponentRenderMode(RenderMode.InteractiveServer);
+            __builder.AddComponentRenderMode(new InteractiveServerRenderMode(prerender: false));
             __builder.CloseComponent();
             __builder.AddMarkupContent(5, "<script src=\"_framework/blazor.web.js\"></script>");
             __builder.CloseElement();

@@ -70,7 +70,8 @@ namespace CYRAREX.Tests
         public void ColumnClassesExportTheirGraphColumnDefinitions()
         {
             Assert.Equal(255, new SingleLineOfText("Title").GetColumnDefinition().Text.MaxLength);
-            Assert.Equal((true, 4), (new MultipleLinesOfText("Notes").GetColumnDefinition().Text.AllowMultipleLines, new MultipleLinesOfText("Notes").GetColumnDefinition().Text.LinesForEditing));
+            TextColumn notes = new MultipleLinesOfText("Notes").GetColumnDefinition().Text;
+            Assert.Equal((true, 4), (notes.AllowMultipleLines, notes.LinesForEditing));
             Assert.Equal("Email", new EmailAddress("Email").GetColumnDefinition().Name);
             Assert.NotNull(new PhoneNumber("Phone").GetColumnDefinition().Text);
             Assert.Equal("automatic", new Number("Amount").GetColumnDefinition().Number.DecimalPlaces);
