@@ -61,23 +61,32 @@ namespace CYRAREX.Tests
             }
         }
 
-        private Task<ListItem> AddContact(GraphServiceClient client, string title, string email, string phone) =>
-            client.Sites[SiteId].Lists[Contacts.Id].Items.PostAsync(new ListItem
-            {
-                Fields = new FieldValueSet { AdditionalData = new Dictionary<string, object> { ["Title"] = title, ["Email"] = email, ["Phone"] = phone } }
-            });
+        private static readonly Dictionary<string, object> Ann = new Dictionary<string, object>
+        {
+            ["Title"] = "Ms Ann Lee", ["Email"] = "ann@example.org", ["Phone"] = "0400 111 222", ["JobTitle"] = "Director"
+        };
+        private static readonly Dictionary<string, object> Bob = new Dictionary<string, object>
+        {
+            ["Title"] = "Mr Bob Day", ["Email"] = "bob@example.org", ["Phone"] = "0400 333 444"
+        };
+
+        private Task<ListItem> AddContact(GraphServiceClient client, Dictionary<string, object> fields) =>
+            client.Sites[SiteId].Lists[Contacts.Id].Items.PostAsync(new ListItem { Fields = new FieldValueSet { AdditionalData = fields } });
 
         private async Task<Dictionary<string, object>> StoredFields(string itemId) =>
             (await graphClient.Sites[SiteId].Lists[Contacts.Id].Items.GetAsync(c => c.QueryParameters.Expand = new[] { "fields(select=Title,Email)" }))
                 .Value.Where(a => a.Id == itemId).Select(a => a.Fields.AdditionalData.ToDictionary()).SingleOrDefault();
 
-        private IRenderedComponent<ItemList> RenderContacts()
-        {
-            IRenderedComponent<ItemList> cut = Render<ItemList>(p => p
-                .Add(a => a.GraphClient, graphClient)
+        private IRenderedComponent<ItemList> RenderContacts(GraphServiceClient client) =>
+            Render<ItemList>(p => p
+                .Add(a => a.GraphClient, client)
                 .Add(a => a.ThisSiteId, SiteId)
                 .Add(a => a.ThisListId, Contacts.Id)
                 .Add(a => a.ThisSchema, schema));
+
+        private IRenderedComponent<ItemList> RenderLoadedContacts()
+        {
+            IRenderedComponent<ItemList> cut = RenderContacts(graphClient);
             cut.WaitForAssertion(() => Assert.Empty(cut.FindAll("progress")), Timeout);
             return cut;
         }
@@ -94,15 +103,11 @@ namespace CYRAREX.Tests
         [Fact]
         public async Task ShowsACardForEachItemWithItsFieldLinks()
         {
-            await AddContact(graphClient, "Ms Ann Lee", "ann@example.org", "0400 111 222");
-            await AddContact(graphClient, "Mr Bob Day", "bob@example.org", "0400 333 444");
+            await AddContact(graphClient, Ann);
+            await AddContact(graphClient, Bob);
             HeldHandler held = new HeldHandler();
 
-            IRenderedComponent<ItemList> cut = Render<ItemList>(p => p
-                .Add(a => a.GraphClient, NewGraphClient(held))
-                .Add(a => a.ThisSiteId, SiteId)
-                .Add(a => a.ThisListId, Contacts.Id)
-                .Add(a => a.ThisSchema, schema));
+            IRenderedComponent<ItemList> cut = RenderContacts(NewGraphClient(held));
             Assert.Equal("Loading Items...", cut.Find("label").TextContent);
             held.Released.SetResult();
             cut.WaitForAssertion(() => Assert.Equal(new[] { "Ms Ann Lee", "Mr Bob Day" }, Titles(cut)), Timeout);
@@ -114,7 +119,7 @@ namespace CYRAREX.Tests
         [Fact]
         public async Task AddsAnItemFromTheForm()
         {
-            IRenderedComponent<ItemList> cut = RenderContacts();
+            IRenderedComponent<ItemList> cut = RenderLoadedContacts();
 
             Click(cut, "+");
             cut.Find("#Title").Change("Ms Ann Lee");
@@ -128,8 +133,8 @@ namespace CYRAREX.Tests
         [Fact]
         public async Task EditsAnItemThroughThePencil()
         {
-            ListItem added = await AddContact(graphClient, "Ms Ann Lee", "ann@example.org", "0400 111 222");
-            IRenderedComponent<ItemList> cut = RenderContacts();
+            ListItem added = await AddContact(graphClient, Ann);
+            IRenderedComponent<ItemList> cut = RenderLoadedContacts();
 
             Act(cut, () => cut.Find("i.fa-pencil-square-o").ParentElement.Click());
             Assert.Equal("ann@example.org", cut.Find("#Email").GetAttribute("value"));
@@ -143,8 +148,8 @@ namespace CYRAREX.Tests
         [Fact]
         public async Task DeletesAnItemThroughItsX()
         {
-            ListItem added = await AddContact(graphClient, "Ms Ann Lee", "ann@example.org", "0400 111 222");
-            IRenderedComponent<ItemList> cut = RenderContacts();
+            ListItem added = await AddContact(graphClient, Ann);
+            IRenderedComponent<ItemList> cut = RenderLoadedContacts();
 
             Click(cut, "X");
 
@@ -155,11 +160,11 @@ namespace CYRAREX.Tests
         [Fact]
         public async Task ShowsAnItemThatAnotherClientAdds()
         {
-            IRenderedComponent<ItemList> cut = RenderContacts();
+            IRenderedComponent<ItemList> cut = RenderLoadedContacts();
             ClientWebSocket socket = (ClientWebSocket)typeof(ItemList).GetField("webSocket", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(cut.Instance);
             Assert.True(SpinWait.SpinUntil(() => socket.State == WebSocketState.Open, Timeout));
 
-            await AddContact(NewGraphClient(), "Mr Bob Day", "bob@example.org", "0400 333 444");
+            await AddContact(NewGraphClient(), Bob);
 
             cut.WaitForAssertion(() => Assert.Equal(new[] { "Mr Bob Day" }, Titles(cut)), Timeout);
         }
@@ -168,11 +173,8 @@ namespace CYRAREX.Tests
         public async Task ChoosingAViewShowsThatViewsFields()
         {
             Contacts.Views.Add(new View { Name = "Jobs", Attributes = new[] { "Title", "JobTitle" } });
-            await graphClient.Sites[SiteId].Lists[Contacts.Id].Items.PostAsync(new ListItem
-            {
-                Fields = new FieldValueSet { AdditionalData = new Dictionary<string, object> { ["Title"] = "Ms Ann Lee", ["JobTitle"] = "Director", ["Email"] = "ann@example.org" } }
-            });
-            IRenderedComponent<ItemList> cut = RenderContacts();
+            await AddContact(graphClient, Ann);
+            IRenderedComponent<ItemList> cut = RenderLoadedContacts();
             Assert.DoesNotContain("Director", cut.Find(".card-body").TextContent);
 
             Act(cut, () => cut.Find("select").Change("Jobs"));
