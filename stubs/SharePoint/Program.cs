@@ -30,6 +30,18 @@ public static class SharePointStandIn
 
         JsonObject ItemJson(int id, JsonObject fields) => new JsonObject { ["id"] = id.ToString(), ["fields"] = fields.DeepClone() };
 
+        // The fields that the request's $expand=fields(select=…) names and the item holds.
+        JsonObject SelectedFields(JsonObject fields, HttpRequest request)
+        {
+            Match select = Regex.Match(request.Query["$expand"].ToString(), @"fields\(select=([^)]*)\)");
+            JsonObject selected = new JsonObject();
+            foreach (string name in (select.Success ? select.Groups[1].Value.Split(',') : new string[0]).Where(fields.ContainsKey))
+            {
+                selected[name] = fields[name]?.DeepClone();
+            }
+            return selected;
+        }
+
         async Task Notify(string listId, StoredList stored, string changeType, int itemId)
         {
             byte[] message = Encoding.UTF8.GetBytes(new JsonObject { ["changeType"] = changeType, ["resource"] = $"lists/{listId}/items/{itemId}" }.ToJsonString());
@@ -69,21 +81,28 @@ public static class SharePointStandIn
             {
                 return Results.NotFound();
             }
-            Match select = Regex.Match(request.Query["$expand"].ToString(), @"fields\(select=([^)]*)\)");
-            string[] names = select.Success ? select.Groups[1].Value.Split(',') : new string[0];
             lock (stored)
             {
                 JsonArray value = new JsonArray();
                 foreach (KeyValuePair<int, JsonObject> item in stored.Items)
                 {
-                    JsonObject fields = new JsonObject();
-                    foreach (string name in names.Where(item.Value.ContainsKey))
-                    {
-                        fields[name] = item.Value[name]?.DeepClone();
-                    }
-                    value.Add(new JsonObject { ["id"] = item.Key.ToString(), ["fields"] = fields });
+                    value.Add(new JsonObject { ["id"] = item.Key.ToString(), ["fields"] = SelectedFields(item.Value, request) });
                 }
                 return Results.Json(new JsonObject { ["value"] = value });
+            }
+        });
+
+        app.MapGet(listRoute + "/items/{item:int}", (string list, int item, HttpRequest request) =>
+        {
+            if (!lists.TryGetValue(list, out StoredList stored))
+            {
+                return Results.NotFound();
+            }
+            lock (stored)
+            {
+                return stored.Items.TryGetValue(item, out JsonObject fields)
+                    ? Results.Json(new JsonObject { ["id"] = item.ToString(), ["fields"] = SelectedFields(fields, request) })
+                    : Results.NotFound();
             }
         });
 

@@ -74,7 +74,7 @@ namespace CYRAREX.Tests
             client.Sites[SiteId].Lists[Contacts.Id].Items.PostAsync(new ListItem { Fields = new FieldValueSet { AdditionalData = fields } });
 
         private async Task<Dictionary<string, object>> StoredFields(string itemId) =>
-            (await graphClient.Sites[SiteId].Lists[Contacts.Id].Items.GetAsync(c => c.QueryParameters.Expand = new[] { "fields(select=Title,Email)" }))
+            (await graphClient.Sites[SiteId].Lists[Contacts.Id].Items.GetAsync(c => c.QueryParameters.Expand = new[] { "fields(select=Title,Email,JobTitle)" }))
                 .Value.Where(a => a.Id == itemId).Select(a => a.Fields.AdditionalData.ToDictionary()).SingleOrDefault();
 
         private IRenderedComponent<ItemList> RenderContacts(GraphServiceClient client) =>
@@ -105,15 +105,18 @@ namespace CYRAREX.Tests
         {
             await AddContact(graphClient, Ann);
             await AddContact(graphClient, Bob);
+            await AddContact(graphClient, new Dictionary<string, object> { ["Email"] = "untitled@example.org" });
             HeldHandler held = new HeldHandler();
 
             IRenderedComponent<ItemList> cut = RenderContacts(NewGraphClient(held));
             Assert.Equal("Loading Items...", cut.Find("label").TextContent);
             held.Released.SetResult();
-            cut.WaitForAssertion(() => Assert.Equal(new[] { "Ms Ann Lee", "Mr Bob Day" }, Titles(cut)), Timeout);
+            cut.WaitForAssertion(() => Assert.Equal(new[] { "Ms Ann Lee", "Mr Bob Day", "" }, Titles(cut)), Timeout);
 
             Assert.Equal("0400 333 444", cut.Find("a[href='tel:0400 333 444']").TextContent);
             Assert.Equal("ann@example.org", cut.Find("a[href='mailto:ann@example.org']").TextContent);
+            // An item with no title still gets its card.
+            Assert.Equal("untitled@example.org", cut.Find("a[href='mailto:untitled@example.org']").TextContent);
         }
 
         [Fact]
@@ -137,12 +140,14 @@ namespace CYRAREX.Tests
             IRenderedComponent<ItemList> cut = RenderLoadedContacts();
 
             Act(cut, () => cut.Find("i.fa-pencil-square-o").ParentElement.Click());
-            Assert.Equal("ann@example.org", cut.Find("#Email").GetAttribute("value"));
+            cut.WaitForAssertion(() => Assert.Equal(("ann@example.org", "Director"), (cut.Find("#Email").GetAttribute("value"), cut.Find("#JobTitle").GetAttribute("value"))), Timeout);
             cut.Find("#Email").Change("ann.lee@example.org");
             Click(cut, "Save");
 
             cut.WaitForAssertion(() => Assert.Equal("ann.lee@example.org", cut.Find("a[href^=mailto]").TextContent), Timeout);
-            Assert.Equal("ann.lee@example.org", (await StoredFields(added.Id))["Email"]);
+            // JobTitle, outside the view, keeps its value.
+            Dictionary<string, object> stored = await StoredFields(added.Id);
+            Assert.Equal(("ann.lee@example.org", "Director"), ((string)stored["Email"], (string)stored["JobTitle"]));
         }
 
         [Fact]
@@ -167,6 +172,10 @@ namespace CYRAREX.Tests
             await AddContact(NewGraphClient(), Bob);
 
             cut.WaitForAssertion(() => Assert.Equal(new[] { "Mr Bob Day" }, Titles(cut)), Timeout);
+
+            // Removing the list closes its socket.
+            await DisposeComponentsAsync();
+            Assert.NotEqual(WebSocketState.Open, socket.State);
         }
 
         [Fact]

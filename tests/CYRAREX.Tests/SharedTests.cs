@@ -75,10 +75,13 @@ namespace CYRAREX.Tests
             Assert.Equal("Email", new EmailAddress("Email").GetColumnDefinition().Name);
             Assert.NotNull(new PhoneNumber("Phone").GetColumnDefinition().Text);
             Assert.Equal("automatic", new Number("Amount").GetColumnDefinition().Number.DecimalPlaces);
+            ColumnDefinition fee = new Number("Fee") { Minimum = 0, Maximum = 100, Description = "Fee in dollars", Required = true }.GetColumnDefinition();
+            Assert.Equal(((double?)0, (double?)100, "Fee in dollars", (bool?)true), (fee.Number.Minimum, fee.Number.Maximum, fee.Description, fee.Required));
             Assert.Equal("peopleOnly", new PersonOrGroup("Owner").GetColumnDefinition().PersonOrGroup.ChooseFromType);
             Assert.Equal("dateTime", new DateAndTime("Closed").GetColumnDefinition().DateTime.Format);
             Assert.Equal("friendly", new DateandTime("Closed").GetColumnDefinition().DateTime.DisplayAs);
-            Assert.NotNull(new Boolean("Done").GetColumnDefinition().Boolean);
+            ColumnDefinition done = new Boolean("Done") { Required = true }.GetColumnDefinition();
+            Assert.Equal(("Done", (bool?)true, true), (done.DisplayName, done.Required, done.Boolean != null));
             Assert.Equal(3, new Choice("Stage").GetColumnDefinition().Choice.Choices.Count);
             Assert.Equal("Contact", new Lookup("Contact", "Contacts") { ColumnName = "Title" }.GetColumnDefinition().Name);
             Assert.Equal("en-AU", new Currency(5m) { Name = "Value" }.GetColumnDefinition().Currency.Locale);

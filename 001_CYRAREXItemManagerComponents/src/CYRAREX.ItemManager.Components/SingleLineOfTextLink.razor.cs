@@ -10,6 +10,9 @@ namespace CYRAREX.ItemManager
         [Parameter]
         public string Value { get; set; }
 
+        [Parameter]
+        public EventCallback<string> ValueChanged { get; set; }
+
         protected override void BuildRenderTree(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder)
         {
             if (!Edit)
@@ -23,7 +26,7 @@ namespace CYRAREX.ItemManager
                 __builder.OpenElement(2, "input");
                 __builder.AddAttribute(3, "type", "text");
                 __builder.AddAttribute(4, "value", Microsoft.AspNetCore.Components.BindConverter.FormatValue(Value));
-                __builder.AddAttribute<Microsoft.AspNetCore.Components.ChangeEventArgs>(5, "onchange", Microsoft.AspNetCore.Components.EventCallback.Factory.CreateBinder(this, __value => Value = __value, Value));
+                __builder.AddAttribute<Microsoft.AspNetCore.Components.ChangeEventArgs>(5, "onchange", Microsoft.AspNetCore.Components.EventCallback.Factory.CreateBinder(this, __value => { Value = __value; return ValueChanged.InvokeAsync(Value); }, Value));
                 __builder.SetUpdatesAttributeName("value");
                 __builder.CloseElement();
             }

@@ -16,7 +16,7 @@ using CYRAREX.Shared;
 
 namespace CYRAREX.ItemManager
 {
-    public class ItemList: ComponentBase
+    public class ItemList: ComponentBase, IDisposable
     {
         private const string CssScope = "b-1woy7eyoqz";
 
@@ -100,7 +100,7 @@ namespace CYRAREX.ItemManager
                     OpenScopedElement(builder, 30, "div", "card-header");
                     builder.OpenElement(33, "h4");
                     builder.AddAttribute(34, CssScope);
-                    builder.AddContent(35, item.Fields.AdditionalData[fields[0]].ToString());
+                    builder.AddContent(35, item.Fields.AdditionalData.TryGetValue(fields[0], out object title) ? title?.ToString() : null);
                     builder.AddMarkupContent(36, "\n                        ");
 
                     builder.OpenElement(37, "button");
@@ -284,7 +284,7 @@ namespace CYRAREX.ItemManager
             webSocketUrl = new Uri(subscription.NotificationUrl);
             _ = Task.Run(async () =>
             {
-                await foreach (string message in ConnectAsync())
+                await foreach (string message in ConnectAsync(socketCancellation.Token))
                 {
                     Console.WriteLine(message);
                     await InvokeAsync(RefreshList);
@@ -295,6 +295,7 @@ namespace CYRAREX.ItemManager
             StateHasChanged();
         }
         private readonly ClientWebSocket webSocket = new ClientWebSocket();
+        private readonly CancellationTokenSource socketCancellation = new CancellationTokenSource();
         private Uri webSocketUrl;
         public async IAsyncEnumerable<string> ConnectAsync([System.Runtime.CompilerServices.EnumeratorCancellation] CancellationToken cancellationToken = default)
         {
@@ -325,7 +326,11 @@ namespace CYRAREX.ItemManager
             }
         }
 
-
+        public void Dispose()
+        {
+            socketCancellation.Cancel();
+            webSocket.Dispose();
+        }
 
         public async Task RefreshList()
         {
@@ -418,13 +423,18 @@ namespace CYRAREX.ItemManager
         {
             InPlaceEdit = true;
             editItem = item;
+            ListItem storedItem = await GraphClient.Sites[ThisSiteId].Lists[ThisListId].Items[item.Id].GetAsync((queryOptions) =>
+            {
+                queryOptions.QueryParameters.Expand = new string[] { "fields(select=" + string.Join(",", SchemaColumns.Select(a => a.Name)) + ")" };
+            });
             foreach (SharePointColumn column in SchemaColumns)
             {
-                foreach (KeyValuePair<String, Object> field in item.Fields.AdditionalData)
+                column.Value = null;
+                foreach (KeyValuePair<String, Object> field in storedItem.Fields.AdditionalData)
                 {
                     if (column.Name == field.Key)
                     {
-                        column.Value = field.Value.ToString();
+                        column.Value = field.Value?.ToString();
                     }
                 }
             }

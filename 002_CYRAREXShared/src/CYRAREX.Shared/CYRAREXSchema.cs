@@ -375,12 +375,19 @@ namespace CYRAREX.Shared
             {
                 ColumnGroup = ColumnGroup,
                 Name = Name,
+                DisplayName = DisplayName,
+                Description = Description,
+                Hidden = Hidden,
+                Required = Required,
+                EnforceUniqueValues = EnforceUniqueValues,
+                ReadOnly = ReadOnly,
+                Indexed = Indexed,
                 Number = new NumberColumn()
                 {
                     DecimalPlaces = DecimalPlaces,
                     DisplayAs = DisplayAs,
-                    Minimum = Double.MinValue,
-                    Maximum = Double.MaxValue
+                    Minimum = Minimum,
+                    Maximum = Maximum
                 }
             };
 
@@ -456,6 +463,13 @@ namespace CYRAREX.Shared
             {
                 ColumnGroup = ColumnGroup,
                 Name = Name,
+                DisplayName = DisplayName,
+                Description = Description,
+                Hidden = Hidden,
+                Required = Required,
+                EnforceUniqueValues = EnforceUniqueValues,
+                ReadOnly = ReadOnly,
+                Indexed = Indexed,
                 Boolean = new BooleanColumn()
             };
 
