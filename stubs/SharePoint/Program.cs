@@ -30,12 +30,17 @@ public static class SharePointStandIn
 
         JsonObject ItemJson(int id, JsonObject fields) => new JsonObject { ["id"] = id.ToString(), ["fields"] = fields.DeepClone() };
 
-        // The fields that the request's $expand=fields(select=…) names and the item holds.
-        JsonObject SelectedFields(JsonObject fields, HttpRequest request)
+        // The field names that the request's $expand=fields(select=…) asks for.
+        string[] SelectedNames(HttpRequest request)
         {
             Match select = Regex.Match(request.Query["$expand"].ToString(), @"fields\(select=([^)]*)\)");
+            return select.Success ? select.Groups[1].Value.Split(',') : new string[0];
+        }
+
+        JsonObject SelectedFields(JsonObject fields, string[] names)
+        {
             JsonObject selected = new JsonObject();
-            foreach (string name in (select.Success ? select.Groups[1].Value.Split(',') : new string[0]).Where(fields.ContainsKey))
+            foreach (string name in names.Where(fields.ContainsKey))
             {
                 selected[name] = fields[name]?.DeepClone();
             }
@@ -81,12 +86,13 @@ public static class SharePointStandIn
             {
                 return Results.NotFound();
             }
+            string[] names = SelectedNames(request);
             lock (stored)
             {
                 JsonArray value = new JsonArray();
                 foreach (KeyValuePair<int, JsonObject> item in stored.Items)
                 {
-                    value.Add(new JsonObject { ["id"] = item.Key.ToString(), ["fields"] = SelectedFields(item.Value, request) });
+                    value.Add(new JsonObject { ["id"] = item.Key.ToString(), ["fields"] = SelectedFields(item.Value, names) });
                 }
                 return Results.Json(new JsonObject { ["value"] = value });
             }
@@ -101,7 +107,7 @@ public static class SharePointStandIn
             lock (stored)
             {
                 return stored.Items.TryGetValue(item, out JsonObject fields)
-                    ? Results.Json(new JsonObject { ["id"] = item.ToString(), ["fields"] = SelectedFields(fields, request) })
+                    ? Results.Json(new JsonObject { ["id"] = item.ToString(), ["fields"] = SelectedFields(fields, SelectedNames(request)) })
                     : Results.NotFound();
             }
         });
