@@ -64,13 +64,13 @@ namespace CYRAREX.ItemManager
                 {
                     builder.OpenElement(11, "select");
                     builder.AddAttribute(12, "class", "form-control");
-                    builder.AddAttribute(13, "value", BindConverter.FormatValue(ThisView, (CultureInfo)null));
+                    builder.AddAttribute(13, "value", BindConverter.FormatValue(ThisView));
                     builder.AddAttribute(14, "onchange", EventCallback.Factory.CreateBinder(this, async (string value) =>
                     {
                         ThisView = value;
                         fields = thisTable.Views.Where(a => a.Name == value).First().Attributes;
                         await RefreshList();
-                    }, ThisView, (CultureInfo)null));
+                    }, ThisView));
                     builder.SetUpdatesAttributeName("value");
                     builder.AddAttribute(15, CssScope);
                     foreach (var view in ThisSchema.Lists.Where(a => a.Id == ThisListId).First().Views)
@@ -261,7 +261,7 @@ namespace CYRAREX.ItemManager
 
             ThisList = await GraphClient.Sites[ThisSiteId].Lists[ThisListId].GetAsync();
             AllFields = thisTable.List.Columns;
-            Console.WriteLine($"We have {@AllFields.Count} Columns");
+            Console.WriteLine($"We have {AllFields.Count} Columns");
             var columns = await GraphClient.Sites[ThisSiteId].Lists[ThisListId].Columns.GetAsync();
             Columns = new List<Microsoft.Graph.Models.ColumnDefinition>();
             colIterator = PageIterator<ColumnDefinition, ColumnDefinitionCollectionResponse>.CreatePageIterator(GraphClient, columns, (m) =>
@@ -368,7 +368,6 @@ namespace CYRAREX.ItemManager
             editItem = new ListItem();
             var columnList = new FieldValueSet();
             columnList.AdditionalData = new Dictionary<string, object>();
-            FieldValueSet fVs = columnList;
             foreach (SharePointColumn column in thisTable.List.Columns)
             {
                 if (column.GetType() == typeof(CYRAREX.Shared.Number))
@@ -382,7 +381,7 @@ namespace CYRAREX.ItemManager
 
             }
 
-            editItem.Fields = fVs;
+            editItem.Fields = columnList;
             InPlaceEdit = true;
             EditMode = true;
             New = true;
