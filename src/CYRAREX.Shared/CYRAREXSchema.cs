@@ -492,13 +492,12 @@ namespace CYRAREX.Shared
         {
             DisplayName = columnName;
             Name = columnName;
-            List<string> choices = new List<string>
+            Choices = new List<string>
             {
                 "Choice 1",
                 "Choice 2",
                 "Choice 3"
             };
-            Choices = choices;
             DisplayAs = "dropDownMenu";
             AllowTextEntry = false;
         }

@@ -182,7 +182,7 @@ namespace CYRAREX.Shared
             {
                 AllowTextEntry = column.Choice.AllowTextEntry ?? false,
                 DisplayAs = column.Choice.DisplayAs,
-                Choices = (List<string>)column.Choice.Choices,
+                Choices = column.Choice.Choices,
                 ColumnGroup = column.ColumnGroup,
                 Description = column.Description,
                 DisplayName = column.DisplayName,
