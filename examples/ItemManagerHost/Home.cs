@@ -1,6 +1,7 @@
 using CYRAREX.ItemManager;
 using CYRAREX.Shared;
 using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.Graph;
 
 namespace ItemManagerHost
@@ -17,27 +18,27 @@ namespace ItemManagerHost
         [SupplyParameterFromQuery]
         public string List { get; set; }
 
-        protected override void BuildRenderTree(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder)
+        protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
-            __builder.OpenElement(0, "nav");
+            builder.OpenElement(0, "nav");
             foreach (SharePointListDefinition definition in Configuration.ThisSchema.Lists)
             {
-                __builder.OpenElement(1, "a");
-                __builder.AddAttribute(2, "href", "?list=" + definition.Id);
-                __builder.AddContent(3, definition.DisplayName);
-                __builder.CloseElement();
-                __builder.AddContent(4, " ");
+                builder.OpenElement(1, "a");
+                builder.AddAttribute(2, "href", "?list=" + definition.Id);
+                builder.AddContent(3, definition.DisplayName);
+                builder.CloseElement();
+                builder.AddContent(4, " ");
             }
-            __builder.CloseElement();
+            builder.CloseElement();
             if (!string.IsNullOrEmpty(List))
             {
-                __builder.OpenComponent<ItemList>(5);
-                __builder.AddAttribute(6, "GraphClient", GraphClient);
-                __builder.AddAttribute(7, "ThisSiteId", Configuration.CRMSiteId);
-                __builder.AddAttribute(8, "ThisListId", List);
-                __builder.AddAttribute(9, "ThisSchema", Configuration.ThisSchema);
-                __builder.SetKey(List);
-                __builder.CloseComponent();
+                builder.OpenComponent<ItemList>(5);
+                builder.AddAttribute(6, "GraphClient", GraphClient);
+                builder.AddAttribute(7, "ThisSiteId", Configuration.CRMSiteId);
+                builder.AddAttribute(8, "ThisListId", List);
+                builder.AddAttribute(9, "ThisSchema", Configuration.ThisSchema);
+                builder.SetKey(List);
+                builder.CloseComponent();
             }
         }
     }

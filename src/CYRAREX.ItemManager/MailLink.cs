@@ -1,4 +1,5 @@
 using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Rendering;
 
 namespace CYRAREX.ItemManager
 {
@@ -13,23 +14,23 @@ namespace CYRAREX.ItemManager
         [Parameter]
         public bool Edit { get; set; }
 
-        protected override void BuildRenderTree(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder)
+        protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
             if (Edit)
             {
-                __builder.OpenElement(0, "input");
-                __builder.AddAttribute(1, "type", "email");
-                __builder.AddAttribute(2, "value", Microsoft.AspNetCore.Components.BindConverter.FormatValue(Value));
-                __builder.AddAttribute<Microsoft.AspNetCore.Components.ChangeEventArgs>(3, "onchange", Microsoft.AspNetCore.Components.EventCallback.Factory.CreateBinder(this, __value => { Value = __value; return ValueChanged.InvokeAsync(Value); }, Value));
-                __builder.SetUpdatesAttributeName("value");
-                __builder.CloseElement();
+                builder.OpenElement(0, "input");
+                builder.AddAttribute(1, "type", "email");
+                builder.AddAttribute(2, "value", BindConverter.FormatValue(Value));
+                builder.AddAttribute(3, "onchange", EventCallback.Factory.CreateBinder(this, value => { Value = value; return ValueChanged.InvokeAsync(Value); }, Value));
+                builder.SetUpdatesAttributeName("value");
+                builder.CloseElement();
             }
             else
             {
-                __builder.OpenElement(4, "a");
-                __builder.AddAttribute(5, "href", "mailto:" + Value);
-                __builder.AddContent(6, Value);
-                __builder.CloseElement();
+                builder.OpenElement(4, "a");
+                builder.AddAttribute(5, "href", "mailto:" + Value);
+                builder.AddContent(6, Value);
+                builder.CloseElement();
             }
         }
     }

@@ -1,4 +1,5 @@
 using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Rendering;
 
 namespace CYRAREX.ItemManager
 {
@@ -13,23 +14,23 @@ namespace CYRAREX.ItemManager
         [Parameter]
         public EventCallback<string> ValueChanged { get; set; }
 
-        protected override void BuildRenderTree(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder)
+        protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
             if (!Edit)
             {
-                __builder.OpenElement(0, "a");
-                __builder.AddAttribute(1, "href", "tel:" + Value);
-                __builder.AddContent(2, Value);
-                __builder.CloseElement();
+                builder.OpenElement(0, "a");
+                builder.AddAttribute(1, "href", "tel:" + Value);
+                builder.AddContent(2, Value);
+                builder.CloseElement();
             }
             else
             {
-                __builder.OpenElement(3, "input");
-                __builder.AddAttribute(4, "type", "tel");
-                __builder.AddAttribute(5, "value", Microsoft.AspNetCore.Components.BindConverter.FormatValue(Value));
-                __builder.AddAttribute<Microsoft.AspNetCore.Components.ChangeEventArgs>(6, "onchange", Microsoft.AspNetCore.Components.EventCallback.Factory.CreateBinder(this, __value => { Value = __value; return ValueChanged.InvokeAsync(Value); }, Value));
-                __builder.SetUpdatesAttributeName("value");
-                __builder.CloseElement();
+                builder.OpenElement(3, "input");
+                builder.AddAttribute(4, "type", "tel");
+                builder.AddAttribute(5, "value", BindConverter.FormatValue(Value));
+                builder.AddAttribute(6, "onchange", EventCallback.Factory.CreateBinder(this, value => { Value = value; return ValueChanged.InvokeAsync(Value); }, Value));
+                builder.SetUpdatesAttributeName("value");
+                builder.CloseElement();
             }
         }
     }

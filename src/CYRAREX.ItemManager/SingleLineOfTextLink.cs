@@ -1,4 +1,5 @@
 using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Rendering;
 
 namespace CYRAREX.ItemManager
 {
@@ -13,22 +14,22 @@ namespace CYRAREX.ItemManager
         [Parameter]
         public EventCallback<string> ValueChanged { get; set; }
 
-        protected override void BuildRenderTree(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder)
+        protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
             if (!Edit)
             {
-                __builder.OpenElement(0, "p");
-                __builder.AddContent(1, Value);
-                __builder.CloseElement();
+                builder.OpenElement(0, "p");
+                builder.AddContent(1, Value);
+                builder.CloseElement();
             }
             else
             {
-                __builder.OpenElement(2, "input");
-                __builder.AddAttribute(3, "type", "text");
-                __builder.AddAttribute(4, "value", Microsoft.AspNetCore.Components.BindConverter.FormatValue(Value));
-                __builder.AddAttribute<Microsoft.AspNetCore.Components.ChangeEventArgs>(5, "onchange", Microsoft.AspNetCore.Components.EventCallback.Factory.CreateBinder(this, __value => { Value = __value; return ValueChanged.InvokeAsync(Value); }, Value));
-                __builder.SetUpdatesAttributeName("value");
-                __builder.CloseElement();
+                builder.OpenElement(2, "input");
+                builder.AddAttribute(3, "type", "text");
+                builder.AddAttribute(4, "value", BindConverter.FormatValue(Value));
+                builder.AddAttribute(5, "onchange", EventCallback.Factory.CreateBinder(this, value => { Value = value; return ValueChanged.InvokeAsync(Value); }, Value));
+                builder.SetUpdatesAttributeName("value");
+                builder.CloseElement();
             }
         }
     }

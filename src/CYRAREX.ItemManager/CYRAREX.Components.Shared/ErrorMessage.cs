@@ -1,4 +1,5 @@
 using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Rendering;
 
 namespace CYRAREX.Components.Shared
 {
@@ -7,15 +8,15 @@ namespace CYRAREX.Components.Shared
         [Parameter]
         public string Message { get; set; }
 
-        protected override void BuildRenderTree(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder)
+        protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
             if (!string.IsNullOrEmpty(Message))
             {
-                __builder.OpenElement(0, "div");
-                __builder.AddAttribute(1, "class", "alert alert-danger");
-                __builder.AddAttribute(2, "role", "alert");
-                __builder.AddContent(3, Message);
-                __builder.CloseElement();
+                builder.OpenElement(0, "div");
+                builder.AddAttribute(1, "class", "alert alert-danger");
+                builder.AddAttribute(2, "role", "alert");
+                builder.AddContent(3, Message);
+                builder.CloseElement();
             }
         }
     }

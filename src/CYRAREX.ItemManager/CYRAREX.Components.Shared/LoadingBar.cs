@@ -1,4 +1,5 @@
 using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Rendering;
 
 namespace CYRAREX.Components.Shared
 {
@@ -7,13 +8,13 @@ namespace CYRAREX.Components.Shared
         [Parameter]
         public string LoadingText { get; set; }
 
-        protected override void BuildRenderTree(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder)
+        protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
-            __builder.OpenElement(0, "label");
-            __builder.AddContent(1, LoadingText);
-            __builder.OpenElement(2, "progress");
-            __builder.CloseElement();
-            __builder.CloseElement();
+            builder.OpenElement(0, "label");
+            builder.AddContent(1, LoadingText);
+            builder.OpenElement(2, "progress");
+            builder.CloseElement();
+            builder.CloseElement();
         }
     }
 }
